@@ -79,9 +79,9 @@ namespace Plugin
             item.DefaultTags.Add("TerminalId", terminal?.Id.ToString());
             item.DefaultTags.Add("TerminalName", terminal?.Name);
 
-            var тerminalsGroup = PluginContext.Operations.GetHostTerminalsGroup();
-            item.DefaultTags.Add("TerminalsGroupId", тerminalsGroup?.Id.ToString());
-            item.DefaultTags.Add("TerminalsGroupName", тerminalsGroup?.Name);
+            var terminalsGroup = PluginContext.Operations.GetHostTerminalsGroup();
+            item.DefaultTags.Add("TerminalsGroupId", terminalsGroup?.Id.ToString());
+            item.DefaultTags.Add("TerminalsGroupName", terminalsGroup?.Name);
 
             var restaurant = PluginContext.Operations.GetHostRestaurant();
             item.DefaultTags.Add("RestaurantName", restaurant?.Name);
